@@ -46,6 +46,8 @@ namespace AcadEvent_ObjectModified
                 // Events der Zeichnung anmelden
                 pAcadDoc.CommandWillStart += new CommandEventHandler(CommandStarted);
                 pAcadDoc.CommandEnded += new CommandEventHandler(CommandEnded);
+                pAcadDoc.CommandCancelled += new CommandEventHandler(CommandEnded);
+                pAcadDoc.CommandFailed += new CommandEventHandler(CommandEnded);
                 // Database events fire for every object change, including ones outside any
                 // command, while enabled is true.
                 pAcadDocDB.ObjectModified += new ObjectEventHandler(ObjectModified);
@@ -65,6 +67,8 @@ namespace AcadEvent_ObjectModified
                 // Events der Zeichnung abmelden
                 pAcadDoc.CommandWillStart -= new CommandEventHandler(CommandStarted);
                 pAcadDoc.CommandEnded -= new CommandEventHandler(CommandEnded);
+                pAcadDoc.CommandCancelled -= new CommandEventHandler(CommandEnded);
+                pAcadDoc.CommandFailed -= new CommandEventHandler(CommandEnded);
                 pAcadDocDB.ObjectModified -= new ObjectEventHandler(ObjectModified);
                 pAcadDocDB.ObjectErased -= new ObjectErasedEventHandler(ObjectErased);
                 pAcadDocED.EnteringQuiescentState -= new EventHandler(AcadGotQuiescent);
@@ -132,7 +136,8 @@ namespace AcadEvent_ObjectModified
 
         private void ObjectErased(object sender, ObjectErasedEventArgs e)
         {
-            if (pEnableEvents)
+            // An unerase (as by an undo of an erase) fires this event too, with Erased false.
+            if (pEnableEvents && e.Erased)
             {
                 if (pObjectIDsErased == null)
                     pObjectIDsErased = new ObjectIdCollection();

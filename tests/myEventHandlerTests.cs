@@ -24,7 +24,7 @@ public class myEventHandlerTests
         foreach (string myHandle in modified.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             pDoc.Database.RaiseObjectModified(new DBObject(new ObjectId(myHandle)));
         foreach (string myHandle in erased.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-            pDoc.Database.RaiseObjectErased(new DBObject(new ObjectId(myHandle)));
+            pDoc.Database.RaiseObjectErased(new DBObject(new ObjectId(myHandle)), true);
     }
 
     private void Run(string name, string modified, string erased = "")
@@ -42,6 +42,10 @@ public class myEventHandlerTests
         Run("ZOOM", "");
         Run("COPY", "2");
         Run("ERASE", "", "1");
+        pDoc.RaiseCommandWillStart("UNDO");
+        pDoc.Database.RaiseObjectErased(new DBObject(new ObjectId("1")), false);
+        pDoc.RaiseCommandEnded("UNDO");
+        pDoc.Editor.RaiseEnteringQuiescentState();
 
         Assert.Equal(new[] { "MOVE:3/1", "COPY:1/0", "ERASE:0/1" }, pReports);
     }
@@ -57,8 +61,14 @@ public class myEventHandlerTests
         pDoc.RaiseCommandEnded("LINE");
         pDoc.Editor.RaiseEnteringQuiescentState();
         Run("MOVE", "3");
+        pDoc.RaiseCommandWillStart("COPY");
+        pDoc.RaiseCommandCancelled("COPY");
+        Run("ERASE", "", "3");
+        pDoc.RaiseCommandWillStart("STRETCH");
+        pDoc.RaiseCommandFailed("STRETCH");
+        Run("MOVE", "4");
 
-        Assert.Equal(new[] { "LINE:2/0", "MOVE:1/0" }, pReports);
+        Assert.Equal(new[] { "LINE:2/0", "MOVE:1/0", "ERASE:0/1", "MOVE:1/0" }, pReports);
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the host's API (AutoCAD is not on this machine): only the members that the add-in uses,
-// and the Raise members with which the host raises a document's events.
+// and the Raise members with which the host (or a test) raises a document's events.
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -35,6 +35,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event CommandEventHandler CommandWillStart;
         public event CommandEventHandler CommandEnded;
+        public event CommandEventHandler CommandCancelled;
+        public event CommandEventHandler CommandFailed;
 
         public void RaiseCommandWillStart(string globalCommandName)
         {
@@ -44,6 +46,16 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public void RaiseCommandEnded(string globalCommandName)
         {
             CommandEnded?.Invoke(this, new CommandEventArgs(globalCommandName));
+        }
+
+        public void RaiseCommandCancelled(string globalCommandName)
+        {
+            CommandCancelled?.Invoke(this, new CommandEventArgs(globalCommandName));
+        }
+
+        public void RaiseCommandFailed(string globalCommandName)
+        {
+            CommandFailed?.Invoke(this, new CommandEventArgs(globalCommandName));
         }
     }
 }

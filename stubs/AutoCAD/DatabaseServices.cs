@@ -64,9 +64,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class ObjectErasedEventArgs : ObjectEventArgs
     {
-        public ObjectErasedEventArgs(DBObject dbObject) : base(dbObject)
+        public ObjectErasedEventArgs(DBObject dbObject, bool erased) : base(dbObject)
         {
+            Erased = erased;
         }
+
+        /// <summary>
+        /// False when the object is restored (unerased), as by an undo of its erase.
+        /// </summary>
+        public bool Erased { get; }
     }
 
     public class Database
@@ -79,9 +85,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             ObjectModified?.Invoke(this, new ObjectEventArgs(dbObject));
         }
 
-        public void RaiseObjectErased(DBObject dbObject)
+        public void RaiseObjectErased(DBObject dbObject, bool erased)
         {
-            ObjectErased?.Invoke(this, new ObjectErasedEventArgs(dbObject));
+            ObjectErased?.Invoke(this, new ObjectErasedEventArgs(dbObject, erased));
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Autodesk.AutoCAD
                 {
                     DBObject myObject = new DBObject(new ObjectId(myWords[i]));
                     if (myName == "ERASE")
-                        pDocument.Database.RaiseObjectErased(myObject);
+                        pDocument.Database.RaiseObjectErased(myObject, true);
                     else
                         pDocument.Database.RaiseObjectModified(myObject);
                 }
