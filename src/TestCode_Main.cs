@@ -68,7 +68,7 @@ namespace AcadEvent_ObjectModified
                         pEventHandler.ObjectModifications += new myEventHandler.ObjectModificationsEventHandler(HandleObjectChanges);
                         // Set explicitly so recording is on even if the previous handler was left
                         // disabled mid-message.
-                        pEventHandler.enabled = true; ;
+                        pEventHandler.enabled = true;
                     }
                 }
                 catch (System.Exception)
@@ -98,10 +98,8 @@ namespace AcadEvent_ObjectModified
 
             private static void HandleObjectChanges(string CommandName, ref ObjectIdCollection ObjIDsModified, ref ObjectIdCollection ObjIDsErased)
             {
-                int modCount;
-                int erCount;
-                 modCount = 0;
-                erCount = 0;
+                int modCount = 0;
+                int erCount = 0;
                 // Recording is paused while the message box is open so objects touched during the
                 // dialog are not counted for the next report.
                 pEventHandler.enabled = false;
