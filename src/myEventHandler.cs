@@ -93,7 +93,7 @@ namespace AcadEvent_ObjectModified
         {
             // An empty active name means no command is running, so this is the outer command; any
             // start while one runs is treated as transparent.
-            if (string.Equals(pCommandActive ?? "", ""))
+            if (string.IsNullOrEmpty(pCommandActive))
             {
                 pCommandActive = e.GlobalCommandName;
                 // Kept separately because CommandEnded clears pCommandActive before the idle event
