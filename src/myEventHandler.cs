@@ -158,10 +158,8 @@ namespace AcadEvent_ObjectModified
 
                 // Dropping the lists after reporting starts a fresh set for the next command; if
                 // the subscriber throws, this reset is skipped.
-                if (pObjectIDsModified != null)
-                    pObjectIDsModified = null;
-                if (pObjectIDsErased != null)
-                    pObjectIDsErased = null;
+                pObjectIDsModified = null;
+                pObjectIDsErased = null;
             }
         }
     }
